@@ -84,7 +84,10 @@ public static class Program
             return;
         }
         Console.WriteLine(game.stopped ? $"train stands at {game.previousStation.StationName}" : "train moving");
-        Console.WriteLine(game.ScoreManager.ScoreText.text);
+        if (game.ScoreManager.gameObject.activeInHierarchy)
+        {
+            Console.WriteLine(game.ScoreManager.ScoreText.text);
+        }
         var player = UnityEngine.Object.FindObjectOfType<PlayerInteraction>();
         var target = player.targetPassenger;
         Console.WriteLine($"player {At(player.transform.position)}, target {(target != null ? At(target.transform.position) : "none")}");

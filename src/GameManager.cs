@@ -20,7 +20,7 @@ public class GameManager : MonoBehaviour
     public GameObject background;
     private Animator backgroundAnimator;
     public ScoreManager ScoreManager;
-    private List<GameObject> passengerList = new List<GameObject>();
+    internal List<GameObject> passengerList = new List<GameObject>();
     public ProgressBar progressBar;
 
     public string[] Stations;
@@ -174,8 +174,8 @@ public class GameManager : MonoBehaviour
 
         // If we don't stop, and we're currently stopped.
         if(stopped && currentStation == null) {
-            // currentStation is null here, so this compares the last station against null.
-            if (TrainTrack.GetStation(Stations.Length - 1).Station == currentStation)
+            // After the last station the train stays stopped.
+            if (TrainTrack.GetStation(Stations.Length - 1).Station == previousStation)
             {
 
             } else

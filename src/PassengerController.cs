@@ -105,9 +105,10 @@ public class PassengerController : MonoBehaviour
             {
                 if (Leaving)
                 {
-                    // Destroy takes effect at the end of the frame, so the rest of this block
-                    // still runs once.
+                    // Destroy takes effect at the end of the frame; nothing after it applies to
+                    // a passenger that has left.
                     Destroy(gameObject);
+                    return;
                 }
                 Moving = false;
                 Counter = 0;
@@ -222,6 +223,7 @@ public class PassengerController : MonoBehaviour
     public void LeaveTrain()
     {
         // The seat is not released here; it stays out of NonTakenSeats after the passenger leaves.
+        GameManager.passengerList.Remove(gameObject);
         Moving = true;
         SecondsToMove = UnityEngine.Random.Range(4, 8);
         MoveProgress = 0;

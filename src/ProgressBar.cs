@@ -33,7 +33,7 @@ public class ProgressBar : MonoBehaviour
     private float currentAmount;
     private Coroutine routine;
 
-    void onEnable()
+    void OnEnable()
     {
          InitColor();
          currentAmount =0;
