@@ -223,7 +223,6 @@ public class PassengerController : MonoBehaviour
     public void LeaveTrain()
     {
         // The seat is not released here; it stays out of NonTakenSeats after the passenger leaves.
-        GameManager.passengerList.Remove(gameObject);
         Moving = true;
         SecondsToMove = UnityEngine.Random.Range(4, 8);
         MoveProgress = 0;
@@ -232,6 +231,8 @@ public class PassengerController : MonoBehaviour
         // seat.
         this.Action = new Action(Ai.Pathfind(CurrentSeat, door));
         Leaving = true;
+        // A passenger who leaves is no longer counted aboard by the GameManager.
+        GameManager.passengerList.Remove(gameObject);
 
     }
 
