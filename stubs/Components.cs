@@ -86,7 +86,7 @@ namespace UnityEngine
         internal Material Copy() => new Material { colors = new Dictionary<string, Color>(colors), mainTexture = mainTexture };
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     public class Texture
     {
