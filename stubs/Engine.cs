@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the host side that runs the game. Frames, messages found by name,
-// coroutines, deferred destroy, plain 2D trigger physics, the mouse and scene loading (see README).
+// coroutines, deferred destroy, plain 2D and 3D trigger physics, the mouse and scene loading (see README).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,7 +57,7 @@ namespace UnityEngine
             Each("Update", false);
             foreach (var c in coroutines.ToArray())
             {
-                if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy)
+                if (!c.owner.gameObject.activeInHierarchy)
                 {
                     coroutines.Remove(c);
                 }
@@ -189,9 +189,7 @@ namespace UnityEngine
             }
             foreach (var child in original.transform.children)
             {
-                var childCopy = Copy(child.gameObject, map);
-                childCopy.transform.SetParent(copy.transform);
-                childCopy.transform.localPosition = child.localPosition;
+                Copy(child.gameObject, map).transform.SetParent(copy.transform, false);
             }
             return copy;
         }

@@ -46,9 +46,7 @@ namespace UnityEngine
         public static GameObject Instantiate(GameObject original, Transform parent)
         {
             var clone = Engine.Clone(original);
-            var local = clone.transform.localPosition;
-            clone.transform.SetParent(parent);
-            clone.transform.localPosition = local;
+            clone.transform.SetParent(parent, false);
             Engine.Wake(clone);
             return clone;
         }
@@ -192,15 +190,18 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Keeps the world position, as the engine does by default.
+        /// Keeps the world position by default, as the engine does, else the local one.
         /// </summary>
-        public void SetParent(Transform newParent)
+        public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             var world = position;
             parent?.children.Remove(this);
             parent = newParent;
             newParent?.children.Add(this);
-            position = world;
+            if (worldPositionStays)
+            {
+                position = world;
+            }
         }
 
         /// <summary>
