@@ -310,8 +310,9 @@ public class GameManager : MonoBehaviour
         // Iterates a copy because matches are removed from passengerList inside the loop.
         foreach (GameObject q in new List<GameObject>(passengerList))
         {
-            // Cheaters are skipped, so they stay aboard past their stop for the player to catch.
-            if (q.GetComponent<PassengerController>().DestinationStop.StationName == currentStation.StationName && !q.GetComponent<PassengerController>().cheater)
+            // Cheaters are skipped, so they stay aboard past their stop for the player to catch, and
+            // so are passengers the player has thrown out during the waits.
+            if (passengerList.Contains(q) && q.GetComponent<PassengerController>().DestinationStop.StationName == currentStation.StationName && !q.GetComponent<PassengerController>().cheater)
             {
                 q.GetComponent<PassengerController>().LeaveTrain();
                 this.passengerList.Remove(q);

@@ -222,7 +222,10 @@ public class PassengerController : MonoBehaviour
     /// </summary>
     public void LeaveTrain()
     {
-        // The seat is not released here; it stays out of NonTakenSeats after the passenger leaves.
+        // Frees the seat it holds, the one it walks to if it is changing seats, for others to take.
+        GameObject seat = NextSeat != null ? NextSeat : CurrentSeat;
+        seat.GetComponent<SeatProperties>().seatTaken = false;
+        GameManager.NonTakenSeats.Add(seat);
         Moving = true;
         SecondsToMove = UnityEngine.Random.Range(4, 8);
         MoveProgress = 0;

@@ -148,7 +148,7 @@ public class GameTests
         var passengers = Passengers();
         for (int i = 0; i < 4; i++)
         {
-            passengers[i].DestinationStop = Station(game, i < 2 ? 1 : 3);
+            passengers[i].DestinationStop = Station(game, i == 2 ? 3 : 1);
             passengers[i].cheater = i == 1;
         }
         var output = new StringWriter();
@@ -156,18 +156,25 @@ public class GameTests
         Console.SetOut(output);
         try
         {
-            Engine.Run(24);
+            // The last leaver is thrown out before the departures reach it.
+            Engine.Run(15.1f);
+            ShowTicket(passengers[3]);
+            Press(KeyCode.E);
+            ShowTicket(passengers[3]);
+            Engine.Run(8.8f);
         }
         finally
         {
             Console.SetOut(console);
         }
         Assert.DoesNotContain("Exception", output.ToString());
-        Assert.True(passengers[0] == null);
-        Assert.All(passengers.Skip(1), p => Assert.False(p == null));
+        Assert.True(passengers[0] == null && passengers[3] == null);
+        Assert.False(passengers[1] == null || passengers[2] == null);
         var boarded = Passengers().Except(passengers).ToList();
         Assert.Equal(2, boarded.Count);
         Assert.All(boarded, p => Assert.Equal("passenger2", p.sr.sprite.name));
+        // The leavers' seats are free again, each once.
+        Assert.Equal(6, game.NonTakenSeats.Count);
     }
 
     [Fact]
