@@ -147,6 +147,11 @@ public class PlayerInteraction : MonoBehaviour
     /// </summary>
     private void ForcePassengerOut()
     {
+        // A passenger already on the way out is off the passenger list and is not thrown out again.
+        if (!GameManager.passengerList.Contains(targetPassenger))
+        {
+            return;
+        }
         int indexPrevStation = GameManager.TrainTrack.GetIndexStation(GameManager.previousStation.StationName);
         int indexDestStation = GameManager.TrainTrack.GetIndexStation(targetPassenger.GetComponent<PassengerController>().DestinationStop.StationName);
 

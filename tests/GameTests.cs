@@ -212,6 +212,9 @@ public class GameTests
         Assert.Null(GameObject.Find("TicketCanvas"));
         ShowTicket(atStop);
         Assert.Equal(11, score.Score);
+        Press(KeyCode.E);
+        ShowTicket(atStop);
+        Assert.Equal(11, score.Score);
         foreach (var (passenger, expected) in new[] { (pastStop, 15), (beforeStop, 11) })
         {
             ShowTicket(passenger);
