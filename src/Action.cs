@@ -42,7 +42,7 @@ public class Action
     public Vector3 GetPos(float progress)
     {
         if (nodes == null || nodes.Count == 0) return Vector3.zero;
-        if (progress <= 0) return nodes[0].transform.position;
+        if (progress <= 0 || nodes.Count == 1) return nodes[0].transform.position;
         if (progress >= 1) return nodes[nodes.Count - 1].transform.position;
 
         // Reading Distance recalculates dists, so the lookups below always match the current node

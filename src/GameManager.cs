@@ -291,9 +291,9 @@ public class GameManager : MonoBehaviour
         yield return new WaitForSeconds(5);
         for (int i = 0; i < created; i++) // Creates passengers with random variations
         {
-            // Index ranges match the palette: 0 to 3 for the five clothes colours, 0 to 2 for the
-            // four hair colours, so the last of each is never picked.
-            GameObject p = createPassenger(rnd.Next(0, 4), rnd.Next(0, 3), rnd.Next(0, 4));
+            // Index ranges match the palette; Next excludes its upper bound, so every colour can be
+            // picked.
+            GameObject p = createPassenger(rnd.Next(0, ClothesVariants.Count), rnd.Next(0, HairVariants.Count), rnd.Next(0, ClothesVariants.Count));
             Debug.Log(p);
             passengerList.Add(p);
             yield return new WaitForSeconds(.7f);

@@ -91,6 +91,7 @@ public class PlayerInteraction : MonoBehaviour
             {
                 targetPassenger = CheckClosestPassenger();
                 ticketcanvas.SetActive(false);
+                showTicketCanvas = false;
             }
         }
     }

@@ -72,17 +72,17 @@ public class ProgressBar : MonoBehaviour
 
         if(stationIndex == 1)
         {
-            StartCoroutine(FillRoutine(duration));
+            routine = StartCoroutine(FillRoutine(duration));
         }
 
         if(stationIndex == 2)
         {     
-            StartCoroutine(FillRoutine2(duration));
+            routine = StartCoroutine(FillRoutine2(duration));
         }        
 
         if(stationIndex == 3)
         {
-            StartCoroutine(FillRoutine3(duration));
+            routine = StartCoroutine(FillRoutine3(duration));
         }
     }
 
