@@ -33,7 +33,7 @@ public class TrainTrack
     public StationInfo GetStation(string name)
     {
         // With duplicate names the latest entry wins; null if no name matches.
-        return Stations.FindLast((name1) => name.Equals(name1.Station.StationName));
+        return Stations.FindLast((info) => name.Equals(info.Station.StationName));
     }
 
     public StationInfo GetStation(int index)
@@ -69,7 +69,7 @@ public class TrainTrack
     /// </summary>
     public int GetIndexStation(string stationName)
     {
-        return Stations.FindIndex((name1) => stationName.Equals(name1.Station.StationName));
+        return Stations.FindIndex((info) => stationName.Equals(info.Station.StationName));
     }
 
     /** Pass in the current time since the start of the train journey to find out what station
