@@ -63,10 +63,10 @@ public class PassengerController : MonoBehaviour
         }
         else cheater = true; // 20% cheater
 
-        Vector3 doorLocation = new Vector3(0, 5);
+        Vector3 doorOffset = new Vector3(0, 5);
         var d = GameObject.Find("Door");
         // Spawns 5 units above the door; the path then starts from the door node.
-        transform.position = d.transform.position + doorLocation;
+        transform.position = d.transform.position + doorOffset;
         Moving = true;
         SecondsToMove = UnityEngine.Random.Range(4, 8);
         MoveProgress = 0;
@@ -130,8 +130,7 @@ public class PassengerController : MonoBehaviour
     /// </summary>
     void animationControl(Vector3 current, Vector3 newPos) {
         var movementVector = newPos - current;
-        var zeros = new Vector3(0f, 1f, 0f);
-        var angle = Vector3.SignedAngle(movementVector, zeros, new Vector3(0f, 0f, 1f));
+        var angle = Vector3.SignedAngle(movementVector, Vector3.up, Vector3.forward);
         var currentState = animationController.GetInteger("PassengerState");
         if(angle <= 45 && angle > -45) {
           // Only sets the parameter when it changes, avoiding repeated Animator writes every

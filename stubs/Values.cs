@@ -36,6 +36,8 @@ namespace UnityEngine
         }
 
         public static Vector3 zero => new Vector3(0, 0);
+        public static Vector3 up => new Vector3(0, 1);
+        public static Vector3 forward => new Vector3(0, 0, 1);
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 
