@@ -210,43 +210,30 @@ public class GameManager : MonoBehaviour
         // to fill stars left to right.
         int score = FindObjectOfType<ScoreManager>().Score;
         // GameObject.Find only sees active objects; both canvases must still be active here.
-        GameObject t = GameObject.Find("ProgressCanvas");
-        t.SetActive(false);
+        GameObject.Find("ProgressCanvas").SetActive(false);
 
-        GameObject s = GameObject.Find("ScoreCanvas");
-        s.SetActive(false);
+        GameObject.Find("ScoreCanvas").SetActive(false);
 
-        GameObject q = GameObject.Find("Win Canvas");
+        GameObject winCanvas = GameObject.Find("Win Canvas");
         // Only the Canvas component is enabled, so the Win Canvas object must already be active to
         // be found.
-        Canvas c = q.GetComponent<Canvas>();
-        c.enabled = true;
+        winCanvas.GetComponent<Canvas>().enabled = true;
 
-        Text e = q.GetComponentInChildren<Text>();
-        e.text = "Score: " + score;
+        winCanvas.GetComponentInChildren<Text>().text = "Score: " + score;
 
         if (score >= scoreStarLevel[0])
         {
-            Transform t1 = q.transform.Find("Star1");
-            GameObject q1 = t1.gameObject;
-            Image i1 = q1.GetComponent<Image>();
-            i1.sprite = starFilled;
+            winCanvas.transform.Find("Star1").GetComponent<Image>().sprite = starFilled;
         }
 
         if (score >= scoreStarLevel[1])
         {
-            Transform t1 = q.transform.Find("Star2");
-            GameObject q1 = t1.gameObject;
-            Image i1 = q1.GetComponent<Image>();
-            i1.sprite = starFilled;
+            winCanvas.transform.Find("Star2").GetComponent<Image>().sprite = starFilled;
         }
 
         if (score >= scoreStarLevel[2])
         {
-            Transform t1 = q.transform.Find("Star3");
-            GameObject q1 = t1.gameObject;
-            Image i1 = q1.GetComponent<Image>();
-            i1.sprite = starFilled;
+            winCanvas.transform.Find("Star3").GetComponent<Image>().sprite = starFilled;
         }
 
     }
