@@ -7,17 +7,17 @@ using UnityEngine;
 public class PlayerMovement : MonoBehaviour
 {
   public float speed = 5f;
-  private Rigidbody2D r2bd;
+  private Rigidbody2D rb2d;
   private Vector2 movement;
   private Vector2 realPosition;
   private BoxCollider2D boxCol;
   private CircleCollider2D circleCol;
   void Awake()
   {
-    r2bd = GetComponent<Rigidbody2D>();
+    rb2d = GetComponent<Rigidbody2D>();
     boxCol = GetComponent<BoxCollider2D>();
     circleCol = GetComponent<CircleCollider2D>();
-    realPosition = r2bd.transform.position;
+    realPosition = rb2d.transform.position;
   }
 
     // Update is called once per frame
@@ -29,7 +29,7 @@ public class PlayerMovement : MonoBehaviour
 
     void FixedUpdate() {
       // Raw axes give -1, 0 or 1, so diagonal moves are about 1.41 times faster.
-      var pos = r2bd.position + movement * speed * Time.fixedDeltaTime;
-      r2bd.MovePosition(pos);
+      var pos = rb2d.position + movement * speed * Time.fixedDeltaTime;
+      rb2d.MovePosition(pos);
     }
 }
