@@ -32,20 +32,20 @@ public class PlayerInteraction : MonoBehaviour
     }
     private GameObject CheckClosestPassenger()
     {
-        float last_dist = float.MaxValue;
-        GameObject last_passenger = null;
+        float closestDistance = float.MaxValue;
+        GameObject closestPassenger = null;
         foreach (GameObject g in PassengersInRange)
         {
             // Squared length is enough to compare distances and skips the square root.
             var v1 = g.transform.position - transform.position;
             var len = v1.sqrMagnitude;
-            if (len < last_dist)
+            if (len < closestDistance)
             {
-                last_passenger = g;
-                last_dist = len;
+                closestPassenger = g;
+                closestDistance = len;
             }
         }
-        return last_passenger;
+        return closestPassenger;
     }
 
     private void OnTriggerEnter2D(Collider2D collision)
