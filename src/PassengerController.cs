@@ -212,8 +212,7 @@ public class PassengerController : MonoBehaviour
     {
         // Returns the GameManager's shared list itself, so changes made by the caller affect every
         // passenger.
-        var nonTakenSeats = GameManager.NonTakenSeats;
-        return nonTakenSeats;
+        return GameManager.NonTakenSeats;
     }
 
     /// <summary>
